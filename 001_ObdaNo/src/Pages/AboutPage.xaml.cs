@@ -1,0 +1,37 @@
+using System.Windows;
+using System.IO;
+using ObdaNo.Utility;
+
+namespace ObdaNo.Pages
+{
+    /// <summary>
+    /// Interaction logic for AboutPage.xaml
+    /// </summary>
+    public partial class AboutPage
+    {
+        public string versionData { get; set; }
+        public string LicenseText { get; set; }
+
+        public AboutPage()
+        {
+            var versionData = BinaryVersionHelper.LoadVersionData();
+            // Set before InitializeComponent so the self-bound TextBlocks find values on load;
+            // these properties raise no change notification.
+            this.versionData = "v. " + versionData.Version.ToString();
+
+            // Relative path, resolved against the working directory; if the file is missing this
+            // throws and no window is created.
+            using (var licenseText = new StreamReader("Licenses.txt"))
+            {
+                LicenseText = licenseText.ReadToEnd();
+            }
+
+            InitializeComponent();
+        }
+
+        private void CloseButton_OnClick(object sender, RoutedEventArgs e)
+        {
+            Close();
+        }
+    }
+}
