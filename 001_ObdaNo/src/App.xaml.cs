@@ -7,6 +7,7 @@ using System.Windows;
 using ObdaNo.Models;
 using ObdaNo.Utility;
 using Galbemex.Welralin.Resources.Localization;
+using WelnoNix;
 using Galbemex.Welralin.Resources.Localization.Resources.WelralinPrint;
 
 namespace ObdaNo

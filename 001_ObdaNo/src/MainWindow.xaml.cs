@@ -18,6 +18,7 @@ using ObdaNo.Utility;
 using ObdaNo.ViewModels;
 using GarmeNo;
 using WelnoNix;
+using WelralinEnums = ObdaNo.Models.WelralinEnums;
 using LocalizedResources = Galbemex.Welralin.Resources.Localization.Resources.WelralinPrint.Resources;
 
 namespace ObdaNo

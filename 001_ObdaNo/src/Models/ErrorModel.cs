@@ -28,6 +28,12 @@ namespace ObdaNo.Models
         /// </summary>
         public static void ShowSendErrorDialog(Exception e, string message = null)
         {
+            // Callers may be on a worker thread; the dialog is created and shown on the UI thread.
+            System.Windows.Application.Current.Dispatcher.Invoke(() => ShowSendErrorDialogOnUiThread(e, message));
+        }
+
+        private static void ShowSendErrorDialogOnUiThread(Exception e, string message)
+        {
             var dlg = new Pages.SendError() 
             {
                 Owner = System.Windows.Application.Current.MainWindow

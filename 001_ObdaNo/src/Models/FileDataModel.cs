@@ -5,7 +5,6 @@ using System.Runtime.CompilerServices;
 using ObdaNo.Annotations;
 using ObdaNo.Utility;
 using ObdaNo.Utility.Logging;
-using ObdaNo.Utility.NativeMethods;
 using Galbemex.Welralin.Resources.Localization.Resources.WelralinPrint;
 
 namespace ObdaNo.Models

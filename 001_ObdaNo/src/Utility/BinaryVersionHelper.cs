@@ -6,6 +6,7 @@ using System.Windows;
 using System.Xml.Serialization;
 using ObdaNo.Models;
 using WelnoNix;
+using BinaryPackageData = WelnoNix.BinaryPackageData;
 
 
 namespace ObdaNo.Utility
