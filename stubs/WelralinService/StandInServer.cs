@@ -8,7 +8,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
-using System.Threading;
 using System.Xml.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -28,7 +27,7 @@ namespace WelralinServiceStandIn
         private readonly List<JObject> _accounts;
         private readonly Dictionary<Guid, JObject> _tokens = new Dictionary<Guid, JObject>();
         private readonly Dictionary<Guid, Signing> _signings = new Dictionary<Guid, Signing>();
-        private Thread _thread;
+        private volatile bool _stopped;
 
         public List<string> ErrorReports { get; } = new List<string>();
 
@@ -42,14 +41,13 @@ namespace WelralinServiceStandIn
         public void Start()
         {
             _listener.Start();
-            _thread = new Thread(Listen) { IsBackground = true };
-            _thread.Start();
+            Accept();
         }
 
         public void Stop()
         {
+            _stopped = true;
             _listener.Close();
-            _thread?.Join();
         }
 
         public void Dispose()
@@ -57,25 +55,38 @@ namespace WelralinServiceStandIn
             Stop();
         }
 
-        private void Listen()
+        /// <summary>
+        /// Waits for the next request without a thread of its own, so a stop never waits on it.
+        /// </summary>
+        private void Accept()
         {
-            while (_listener.IsListening)
+            try
             {
-                HttpListenerContext context;
-                try
-                {
-                    context = _listener.GetContext();
-                }
-                catch (Exception) when (!_listener.IsListening)
-                {
-                    return;
-                }
-                catch (HttpListenerException)
-                {
-                    continue;
-                }
-                ThreadPool.QueueUserWorkItem(state => Handle(context));
+                _listener.BeginGetContext(OnContext, null);
             }
+            catch (ObjectDisposedException) when (_stopped)
+            {
+            }
+        }
+
+        private void OnContext(IAsyncResult result)
+        {
+            HttpListenerContext context;
+            try
+            {
+                context = _listener.EndGetContext(result);
+            }
+            catch (Exception) when (_stopped)
+            {
+                return;
+            }
+            catch (HttpListenerException)
+            {
+                Accept();
+                return;
+            }
+            Accept();
+            Handle(context);
         }
 
         private void Handle(HttpListenerContext context)
