@@ -55,7 +55,7 @@ namespace ObdaNo
             else
             {
                 MainWindow mw = new MainWindow();
-                if (!mw.IsVisible)
+                if (!e.Args.Contains("-minimized"))
                 {
                     mw.ShowDialog();
                 }
