@@ -202,13 +202,12 @@ namespace WelralinServiceStandIn
             {
                 return Reply.Text(HttpStatusCode.BadRequest, "The signing has no recipients.");
             }
-            if (IsCreditLimited(account) && (decimal)account["CreditsLeft"] <= 0)
-            {
-                return Reply.Text((HttpStatusCode)402, "The account has no credits left.");
-            }
-
             if (IsCreditLimited(account))
             {
+                if ((decimal)account["CreditsLeft"] <= 0)
+                {
+                    return Reply.Text((HttpStatusCode)402, "The account has no credits left.");
+                }
                 account["CreditsLeft"] = (decimal)account["CreditsLeft"] - 1;
             }
 
