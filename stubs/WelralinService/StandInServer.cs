@@ -145,7 +145,7 @@ namespace WelralinServiceStandIn
                 case "GET /api/getsigningtemplates":
                     return Reply.Json(new JObject { ["SigningTemplateItems"] = account["SigningTemplates"] });
                 case "POST /api/initiatesigning":
-                    return InitiateSigning(account, (JObject)json["InitiateSigningRequest"]);
+                    return InitiateSigning(account, (JObject)json["InitiateSigningRequest"], json["TemplateOverride"] as JObject);
                 case "GET /api/getsigningstatus":
                     return GetSigningStatus(account, request.QueryString["signingToken"]);
                 case "POST /api/saverecipient":
@@ -191,7 +191,10 @@ namespace WelralinServiceStandIn
             return !UnlimitedAccountLevels.Contains((int)account["AccountLevel"]);
         }
 
-        private Reply InitiateSigning(JObject account, JObject signingRequest)
+        /// <summary>
+        /// A Duration in the template override replaces the default of 30 days before the signing expires.
+        /// </summary>
+        private Reply InitiateSigning(JObject account, JObject signingRequest, JObject templateOverride)
         {
             JToken signingData = signingRequest?["SigningData"];
             if (!HasItems(signingData?["Documents"]))
@@ -217,7 +220,8 @@ namespace WelralinServiceStandIn
                 SigningToken = Guid.NewGuid(),
                 ReferenceNumber = (string)signingData["ReferenceNumber"],
                 Recipients = (JArray)signingData["Recipients"],
-                CreatedOn = DateTime.UtcNow
+                CreatedOn = DateTime.UtcNow,
+                Duration = (TimeSpan?)templateOverride?["Duration"] ?? TimeSpan.FromDays(30)
             };
             _signings[signing.SigningToken] = signing;
             return Reply.Json(new JObject { ["SigningToken"] = signing.SigningToken });
@@ -253,7 +257,7 @@ namespace WelralinServiceStandIn
                 ["Recipients"] = recipients,
                 ["SigningToken"] = signing.SigningToken.ToString(),
                 ["CreatedOn"] = signing.CreatedOn,
-                ["ExpiresOn"] = signing.CreatedOn.AddDays(30),
+                ["ExpiresOn"] = signing.CreatedOn + signing.Duration,
                 ["ReferenceNumber"] = signing.ReferenceNumber
             });
         }
@@ -302,6 +306,7 @@ namespace WelralinServiceStandIn
             public string ReferenceNumber;
             public JArray Recipients;
             public DateTime CreatedOn;
+            public TimeSpan Duration;
         }
 
         private class Reply

@@ -1,11 +1,13 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using ObdaNo.Models;
 using ObdaNo.Models.SigningDistributions;
 using ObdaNo.Models.WelralinEnums;
 using ObdaNo.Models.WelralinModels;
+using ObdaNo.Services;
 using ObdaNo.Utility;
 using ObdaNo.ViewModels;
 using Xunit;
@@ -86,7 +88,7 @@ namespace WelralinPrint.Tests
         [Fact]
         public void CallSaveRecipient_PutsTheContactInTheAccount()
         {
-            SignIn(EnterpriseEmail, EnterprisePassword);
+            UserCredentialsModel model = SignIn(EnterpriseEmail, EnterprisePassword);
             var service = CurrentFlow.getWelralinService();
 
             new RecipientInfoModel { Name = "Rita Recipient", Title = "CEO", Email = "rita@example.com", Phone = "+45", CVR = "87654321" }.CallSaveRecipient();
@@ -104,6 +106,12 @@ namespace WelralinPrint.Tests
             new RecipientInfoModel { Name = "Rita Renamed", Email = "rita@example.com", Phone = "+4511223344" }.CallSaveRecipient();
             Assert.True(WaitFor(() => Saved("rita@example.com")?.Name == "Rita Renamed"));
             Assert.Equal("+4511223344", Saved("rita@example.com").Phone);
+
+            model.LoginCredentials.Password = "changed elsewhere";
+            new RecipientInfoModel { Name = "Lost", Email = "lost@example.com" }.CallSaveRecipient();
+            new BccRecipientInfoModel { Name = "Lost", Email = "lost@example.com" }.CallSaveRecipient();
+            Thread.Sleep(1000);
+            Assert.Null(Saved("lost@example.com"));
         }
 
         /// <summary>
@@ -128,9 +136,9 @@ namespace WelralinPrint.Tests
             };
         }
 
-        private static InitiateSigningResponse Send(InitiateSigningRequest request)
+        private static InitiateSigningResponse Send(InitiateSigningRequest request, TemplateOverride templateOverride = null)
         {
-            return Task.Run(() => CurrentFlow.getWelralinService().InitiateSigning(TokenManager.Token, request, null)).Result;
+            return Task.Run(() => CurrentFlow.getWelralinService().InitiateSigning(TokenManager.Token, request, templateOverride)).Result;
         }
 
         [Fact]
@@ -147,6 +155,10 @@ namespace WelralinPrint.Tests
             Assert.Equal(new[] { "Signer 0", "Signer 1" }, status.Recipients.Select(r => r.Name));
             Assert.Equal("0101801234", status.Recipients[0].Cpr);
             Assert.True(status.ExpiresOn > status.CreatedOn);
+
+            response = Send(Request("REF-8"), new TemplateOverride { Duration = TimeSpan.FromDays(5) });
+            status = Task.Run(() => service.GetSigningStatus(TokenManager.Token, response.SigningToken.ToString())).Result;
+            Assert.Equal(TimeSpan.FromDays(5), status.ExpiresOn - status.CreatedOn);
 
             SignIn(LimitedEmail, LimitedPassword);
             var otherAccount = Assert.ThrowsAny<Exception>(() => Task.Run(() => service.GetSigningStatus(TokenManager.Token, response.SigningToken.ToString())).Result);
@@ -181,6 +193,12 @@ namespace WelralinPrint.Tests
 
             configs.SigningTemplate = CurrentFlow.SigningTemplates[0];
             Assert.Empty(configs.GetAccountDistributionMethods());
+
+            configs.GalbemexHrConfigModel = new ObdaNo.Models.SigningDistributions.GalbemexHrConfigModel { EmployeeNumber = 7 };
+            configs.BeginEdit();
+            configs.GalbemexHrConfigModel.EmployeeNumber = 8;
+            configs.CancelEdit();
+            Assert.Equal(7, configs.GalbemexHrConfigModel.EmployeeNumber);
         }
 
         [Fact]

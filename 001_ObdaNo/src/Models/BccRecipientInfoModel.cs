@@ -74,21 +74,27 @@ namespace ObdaNo.Models
         }
 
         /// <summary>
-        /// async void: callers cannot await it, and exceptions escape to the synchronization
-        /// context.
+        /// async void: callers cannot await it, so a failure is logged here instead of escaping to
+        /// the synchronization context.
         /// </summary>
         public async void CallSaveRecipient() {
-            // The token is renewed before every save so SaveRecipient gets a current one.
-            TokenManager.Token = await TokenProvider.Renew();
-            var signingService = CurrentFlow.getWelralinService();
-            Contact contact = new Contact()
+            try
             {
-                Name = this.Name,
-                Email = this.Email
-            };
-            // SaveRecipient blocks on HTTP, so it runs on a pool thread to keep the caller free.
-            await Task.Factory.StartNew(() => signingService.SaveRecipient(TokenManager.Token, contact));
-            
+                // The token is renewed before every save so SaveRecipient gets a current one.
+                TokenManager.Token = await TokenProvider.Renew();
+                var signingService = CurrentFlow.getWelralinService();
+                Contact contact = new Contact()
+                {
+                    Name = this.Name,
+                    Email = this.Email
+                };
+                // SaveRecipient blocks on HTTP, so it runs on a pool thread to keep the caller free.
+                await Task.Factory.StartNew(() => signingService.SaveRecipient(TokenManager.Token, contact));
+            }
+            catch (Exception e)
+            {
+                Logger.Error(e, "Failed to save the recipient.");
+            }
         }
     }
 }

@@ -231,26 +231,33 @@ namespace ObdaNo.Models
         }
 
         /// <summary>
-        /// Async void: the caller cannot await it and an exception from the token renewal or the
-        /// save is not returned to it. The token is renewed first so the save runs with a fresh
-        /// one.
+        /// Async void: the caller cannot await it, so an exception from the token renewal or the
+        /// save is logged here instead of being returned to it. The token is renewed first so the
+        /// save runs with a fresh one.
         /// </summary>
         public async void CallSaveRecipient()
         {
-            Utility.TokenManager.Token = await Utility.TokenProvider.Renew();
-            var signingService = ViewModels.CurrentFlow.getWelralinService();
-            // A phone of four characters or fewer is sent as null rather than saved as a partial
-            // number.
-            var contact = new Contact()
+            try
             {
-                Name = this.Name,
-                Title = this.Title,
-                Email = this.Email,
-                Phone = (this.Phone != null && this.Phone.Length > 4) ? this.Phone : null,
-                Cvr = this.CVR
-            };
-            // The save call runs on a worker thread to keep the UI thread free.
-            await Task.Factory.StartNew(() => signingService.SaveRecipient(Utility.TokenManager.Token, contact));
+                Utility.TokenManager.Token = await Utility.TokenProvider.Renew();
+                var signingService = ViewModels.CurrentFlow.getWelralinService();
+                // A phone of four characters or fewer is sent as null rather than saved as a partial
+                // number.
+                var contact = new Contact()
+                {
+                    Name = this.Name,
+                    Title = this.Title,
+                    Email = this.Email,
+                    Phone = (this.Phone != null && this.Phone.Length > 4) ? this.Phone : null,
+                    Cvr = this.CVR
+                };
+                // The save call runs on a worker thread to keep the UI thread free.
+                await Task.Factory.StartNew(() => signingService.SaveRecipient(Utility.TokenManager.Token, contact));
+            }
+            catch (Exception e)
+            {
+                Utility.Logging.Logger.Error(e, "Failed to save the recipient.");
+            }
         }
     }
 

@@ -91,15 +91,16 @@ namespace ObdaNo.Services
         }
 
         /// <summary>
-        /// The templateOverride argument is not put in the request body; only the token and request
-        /// are sent.
+        /// The templateOverride goes in the request body beside the token and request; null keeps
+        /// the template's own settings.
         /// </summary>
         public Task<InitiateSigningResponse> InitiateSigning(Guid token, InitiateSigningRequest request, TemplateOverride templateOverride)
         {
             var content = JsonConvert.SerializeObject(new
             {
                 Token = token,
-                InitiateSigningRequest = request,                               
+                InitiateSigningRequest = request,
+                TemplateOverride = templateOverride
             });
 
             var InitiateSigningPath = "/InitiateSigning";

@@ -10,8 +10,8 @@ using ObdaNo.Models.WelralinEnums;
 namespace ObdaNo.Models.SigningDistributions
 {
     /// <summary>
-    /// Distribution settings with the same snapshot pattern as recipients; because the data is a
-    /// class, BeginEdit stores a reference, not a copy.
+    /// Distribution settings with the same snapshot pattern as recipients; the data is a class, so
+    /// BeginEdit stores a copy of it.
     /// </summary>
     public class SigningDistributionConfigs
     {
@@ -26,7 +26,10 @@ namespace ObdaNo.Models.SigningDistributions
 
         public void BeginEdit()
         {
-            _backupData = _currentData;
+            _backupData = new SigningDistributionConfigsData
+            {
+                GalbemexHrConfigModel = GalbemexHrConfigModel == null ? null : new GalbemexHrConfigModel { EmployeeNumber = GalbemexHrConfigModel.EmployeeNumber }
+            };
         }
 
         public void EndEdit()
