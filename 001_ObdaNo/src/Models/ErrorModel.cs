@@ -68,16 +68,15 @@ namespace ObdaNo.Models
 
             var json = new JavaScriptSerializer().Serialize(this);
 
-            // Opening the request stream is outside the try, so connection failures throw to the
-            // caller.
-            using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
-            {                
-                streamWriter.Write(json);
-            }
-
             try 
             {
-                // The response is only disposed; a failed status throws and is logged below.
+                using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
+                {                
+                    streamWriter.Write(json);
+                }
+
+                // The response is only disposed; a failed connection or status throws and is
+                // logged below.
                 using (httpWebRequest.GetResponse())
                 {
                 }

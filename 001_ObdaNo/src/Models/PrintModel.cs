@@ -37,12 +37,15 @@ namespace ObdaNo.Models
             get => _files;
             set
             {
+                // The handler leaves the old collection first, so no old collection keeps it, and a
+                // collection assigned again has it attached once.
+                if (_files != null)
+                {
+                    _files.CollectionChanged -= FilesOnCollectionChanged;
+                }
                 _files = value;
                 if (_files != null)
                 {
-                    // Unsubscribing first keeps the handler attached once when the same collection
-                    // is assigned again.
-                    _files.CollectionChanged -= FilesOnCollectionChanged;
                     _files.CollectionChanged += FilesOnCollectionChanged;
                 }
 

@@ -53,7 +53,9 @@ namespace ObdaNo.Pages
                 }
                 else
                 {
+                    // Clearing drops an earlier empty mark; the rules then run again on the text.
                     Validation.ClearInvalid(Email.GetBindingExpression(TextBox.TextProperty));
+                    Email.GetBindingExpression(TextBox.TextProperty).ValidateWithoutUpdate();
                 }
               
             }
@@ -171,7 +173,7 @@ namespace ObdaNo.Pages
                     Validation.ClearInvalid(BccName.GetBindingExpression(AutoCompleteTextBox.TextProperty));
                     Validation.ClearInvalid(Email.GetBindingExpression(TextBox.TextProperty));
                     _isValid = true;
-                    NameBorder.BorderBrush = Brushes.Red;
+                    NameBorder.BorderBrush = (Brush) new BrushConverter().ConvertFrom("#abadb3");
                 }
                 else
                 {

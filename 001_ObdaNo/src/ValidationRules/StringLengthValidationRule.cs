@@ -14,7 +14,7 @@ namespace ObdaNo.ValidationRules
                 return MinimumLength < 1 ? new ValidationResult(true, null) : new ValidationResult(false, ErrorMessage);
             }
 
-            return stringValue.Length > MaximumLength ? new ValidationResult(false, ErrorMessage) : new ValidationResult(true, null);
+            return stringValue.Length > MaximumLength || stringValue.Length < MinimumLength ? new ValidationResult(false, ErrorMessage) : new ValidationResult(true, null);
         }
 
         public int MinimumLength { get; set; } = 1;
