@@ -173,15 +173,11 @@ namespace ObdaNo.Pages
                     Validation.ClearInvalid(BccName.GetBindingExpression(AutoCompleteTextBox.TextProperty));
                     Validation.ClearInvalid(Email.GetBindingExpression(TextBox.TextProperty));
                     _isValid = true;
-                    NameBorder.BorderBrush = (Brush) new BrushConverter().ConvertFrom("#abadb3");
                 }
-                else
-                {
 
-                    var bc = new BrushConverter();
-                    var border = (Brush) bc.ConvertFrom("#abadb3");
-                    NameBorder.BorderBrush = border;
-                }
+                var bc = new BrushConverter();
+                var border = (Brush) bc.ConvertFrom("#abadb3");
+                NameBorder.BorderBrush = border;
 
             }
             else if (!string.IsNullOrWhiteSpace(_recipientName))
