@@ -130,7 +130,7 @@ namespace ObdaNo
 
             WelralinPrintContextMenu.Popup += (o, args) =>
             {
-                // Indices follow the constructor order below: 1 is Add document and 2 is
+                // Indices follow the constructor order above: 1 is Add document and 2 is
                 // Configure. Reordering the menu items means updating these.
                 WelralinPrintContextMenu.MenuItems[2].Enabled = IsStartPage;
                 WelralinPrintContextMenu.MenuItems[1].Enabled = MainFrame.Content is DocumentsPage;
@@ -268,8 +268,8 @@ namespace ObdaNo
         private void OpenBuyCreditsLink(object sender, RoutedEventArgs e)
         {
             string target            = ConfigurationManager.AppSettings["BuyCreditsUrl"];
-            ProcessStartInfo process = new ProcessStartInfo(target);
-            Process.Start(process);
+            ProcessStartInfo startInfo = new ProcessStartInfo(target);
+            Process.Start(startInfo);
             e.Handled = true;
         }
 

@@ -30,8 +30,8 @@ namespace ObdaNo.Models
         /// </summary>
         public async Task<bool> CheckVersion()
         {
-            var binaryPackage = new VersionControl();
-            var packageData = await binaryPackage.DownloadPackage(ViewModels.CurrentFlow.VersionData);
+            var versionControl = new VersionControl();
+            var packageData = await versionControl.DownloadPackage(ViewModels.CurrentFlow.VersionData);
             return packageData != null && packageData.Version > ViewModels.CurrentFlow.VersionData.CurrentVersion;
         }
 

@@ -21,9 +21,9 @@ namespace ObdaNo.Pages
 
             // Relative path, resolved against the working directory; if the file is missing this
             // throws and no window is created.
-            using (var licenseText = new StreamReader("Licenses.txt"))
+            using (var reader = new StreamReader("Licenses.txt"))
             {
-                LicenseText = licenseText.ReadToEnd();
+                LicenseText = reader.ReadToEnd();
             }
 
             InitializeComponent();

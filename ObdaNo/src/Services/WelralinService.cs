@@ -23,7 +23,7 @@ namespace ObdaNo.Services
 
     public class WelralinService : IWelralinService
     {
-        private readonly HttpService _HttpService;
+        private readonly HttpService _httpService;
 
         /// <summary>
         /// Read from app config once per instance; every request URL is this value with a path
@@ -33,7 +33,7 @@ namespace ObdaNo.Services
 
         public WelralinService()
         {
-            _HttpService = new HttpService();
+            _httpService = new HttpService();
         }
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace ObdaNo.Services
         {
             var path = "/GetAccountInfo";
 
-            var result = await _HttpService.Get($"{BaseUrl}{path}?token={token}");
+            var result = await _httpService.Get($"{BaseUrl}{path}?token={token}");
 
             GetAccountInfo response = JsonConvert.DeserializeObject<GetAccountInfo>(System.Text.Encoding.UTF8.GetString(result));
 
@@ -58,7 +58,7 @@ namespace ObdaNo.Services
         {
             var path = "/GetSigningStatus";
 
-            var result = await _HttpService.Get($"{BaseUrl}{path}?token={token}&signingToken={signingToken}");
+            var result = await _httpService.Get($"{BaseUrl}{path}?token={token}&signingToken={signingToken}");
 
             var response = JsonConvert.DeserializeObject<GetSigningStatus>(System.Text.Encoding.UTF8.GetString(result));
 
@@ -73,7 +73,7 @@ namespace ObdaNo.Services
         {
             var path = "/GetSigningTemplates";
 
-            var result = _HttpService.Get($"{BaseUrl}{path}?token={token}").Result;
+            var result = _httpService.Get($"{BaseUrl}{path}?token={token}").Result;
 
             // Malformed members are skipped by HandleDesirializationError, so the result can be
             // partly filled instead of throwing.
@@ -106,7 +106,7 @@ namespace ObdaNo.Services
             var InitiateSigningPath = "/InitiateSigning";
             // Blocks on the POST even though the method returns a Task, so callers wait on this
             // thread.
-            var result = _HttpService.Post(BaseUrl + InitiateSigningPath, content).Result;
+            var result = _httpService.Post(BaseUrl + InitiateSigningPath, content).Result;
 
             var response = JsonConvert.DeserializeObject<InitiateSigningResponse>(System.Text.Encoding.UTF8.GetString(result));
             return Task.FromResult(response);
@@ -127,7 +127,7 @@ namespace ObdaNo.Services
 
             var LoginPath = "/Login";
             Logger.Info("Attempting Login with URL: " + BaseUrl + LoginPath);
-            var result = _HttpService.Post(BaseUrl + LoginPath, content).Result;
+            var result = _httpService.Post(BaseUrl + LoginPath, content).Result;
 
             var response = JsonConvert.DeserializeObject<Guid>(System.Text.Encoding.UTF8.GetString(result));
             return response;
@@ -145,7 +145,7 @@ namespace ObdaNo.Services
                 InitiateSigningRequest = request
             });
 
-            var result = _HttpService.Post(BaseUrl + "/SaveRecipient", content).Result;      
+            var result = _httpService.Post(BaseUrl + "/SaveRecipient", content).Result;      
 
         }               
     }

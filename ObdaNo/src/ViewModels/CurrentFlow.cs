@@ -142,12 +142,12 @@ namespace ObdaNo.ViewModels
 
             WelralinService service = getWelralinService();
 
-            var getAccountInfo = Task.Run(() => service.GetAccountInfo(TokenManager.Token)).Result;
-            CurrentFlow.CreditCount = getAccountInfo.CreditsLeft;
-            CurrentFlow.AccountLevel = getAccountInfo.AccountLevel;
-            CurrentFlow.Name = getAccountInfo.Name;
-            CurrentFlow.Email = getAccountInfo.Email;
-            CurrentFlow.Phone = getAccountInfo.Phone != null ? getAccountInfo.Phone.StartsWith("+") ? getAccountInfo.Phone : "+" + getAccountInfo.Phone : new LocalizationModel().LocaleSettings.PhoneCode;
+            var accountInfo = Task.Run(() => service.GetAccountInfo(TokenManager.Token)).Result;
+            CurrentFlow.CreditCount = accountInfo.CreditsLeft;
+            CurrentFlow.AccountLevel = accountInfo.AccountLevel;
+            CurrentFlow.Name = accountInfo.Name;
+            CurrentFlow.Email = accountInfo.Email;
+            CurrentFlow.Phone = accountInfo.Phone != null ? accountInfo.Phone.StartsWith("+") ? accountInfo.Phone : "+" + accountInfo.Phone : new LocalizationModel().LocaleSettings.PhoneCode;
 
             CurrentFlow.AuthenticationMethods = EnumExtensions.GetEnumDescriptionsLocalized(typeof(AuthenticationMethodEnum));
             CurrentFlow.SigningMethods = EnumExtensions.GetEnumDescriptionsLocalized(typeof(SigningMethodEnum));
@@ -171,7 +171,7 @@ namespace ObdaNo.ViewModels
                 }
             }
 
-            CurrentFlow.Contacts = getAccountInfo.Contacts;
+            CurrentFlow.Contacts = accountInfo.Contacts;
 
             CurrentFlow.SortedAuthenticationMethods = CurrentFlow.AuthenticationMethods.ToList().OrderBy(kvp => kvp.Value).ToList();
             CurrentFlow.SortedSigningMethods = CurrentFlow.SigningMethods.ToList().OrderBy(kvp => kvp.Value).ToList();
