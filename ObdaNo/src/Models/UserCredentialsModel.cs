@@ -190,14 +190,13 @@ namespace ObdaNo.Models
 
         public bool SaveCredentials()
         {
-            string loginDataJson;
             // An incomplete login is not written, and any previously saved file stays as it was.
             if (LoginCredentials?.Username == null || LoginCredentials.Password == null)
             {
                 return false;
             }
 
-            loginDataJson = JsonConvert.SerializeObject(LoginCredentials);
+            var loginDataJson = JsonConvert.SerializeObject(LoginCredentials);
             var unprotectedBytes = Encoding.UTF8.GetBytes(loginDataJson);
 
             try

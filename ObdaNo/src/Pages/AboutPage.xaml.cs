@@ -14,10 +14,9 @@ namespace ObdaNo.Pages
 
         public AboutPage()
         {
-            var versionData = BinaryVersionHelper.LoadVersionData();
             // Set before InitializeComponent so the self-bound TextBlocks find values on load;
             // these properties raise no change notification.
-            this.versionData = "v. " + versionData.Version.ToString();
+            this.versionData = "v. " + BinaryVersionHelper.LoadVersionData().Version.ToString();
 
             // Relative path, resolved against the working directory; if the file is missing this
             // throws and no window is created.

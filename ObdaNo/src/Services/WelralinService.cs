@@ -46,9 +46,7 @@ namespace ObdaNo.Services
 
             var result = await _httpService.Get($"{BaseUrl}{path}?token={token}");
 
-            GetAccountInfo response = JsonConvert.DeserializeObject<GetAccountInfo>(System.Text.Encoding.UTF8.GetString(result));
-
-            return response;
+            return JsonConvert.DeserializeObject<GetAccountInfo>(System.Text.Encoding.UTF8.GetString(result));
         }
 
         /// <summary>
@@ -60,9 +58,7 @@ namespace ObdaNo.Services
 
             var result = await _httpService.Get($"{BaseUrl}{path}?token={token}&signingToken={signingToken}");
 
-            var response = JsonConvert.DeserializeObject<GetSigningStatus>(System.Text.Encoding.UTF8.GetString(result));
-
-            return response;
+            return JsonConvert.DeserializeObject<GetSigningStatus>(System.Text.Encoding.UTF8.GetString(result));
         }
 
         /// <summary>
@@ -77,9 +73,7 @@ namespace ObdaNo.Services
 
             // Malformed members are skipped by HandleDesirializationError, so the result can be
             // partly filled instead of throwing.
-            var response = JsonConvert.DeserializeObject<GetSigningTemplatesResponse>(System.Text.Encoding.UTF8.GetString(result), new JsonSerializerSettings { Error = HandleDesirializationError });
-
-            return response;
+            return JsonConvert.DeserializeObject<GetSigningTemplatesResponse>(System.Text.Encoding.UTF8.GetString(result), new JsonSerializerSettings { Error = HandleDesirializationError });
         }
 
         /// <summary>
@@ -129,8 +123,7 @@ namespace ObdaNo.Services
             Logger.Info("Attempting Login with URL: " + BaseUrl + LoginPath);
             var result = _httpService.Post(BaseUrl + LoginPath, content).Result;
 
-            var response = JsonConvert.DeserializeObject<Guid>(System.Text.Encoding.UTF8.GetString(result));
-            return response;
+            return JsonConvert.DeserializeObject<Guid>(System.Text.Encoding.UTF8.GetString(result));
         }
 
         /// <summary>

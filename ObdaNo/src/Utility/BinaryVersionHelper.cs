@@ -97,8 +97,7 @@ ObdaNoLauncher.exe";
 
         public static void DisableAutoStart()
         {
-            var createAutostartDisableScript = CreateAutostartDisableScript();
-            RunCmdScript(createAutostartDisableScript);
+            RunCmdScript(CreateAutostartDisableScript());
         }
 
         private static string CreateAutostartDisableScript()

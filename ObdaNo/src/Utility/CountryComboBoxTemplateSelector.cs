@@ -10,16 +10,8 @@ namespace ObdaNo.Utility
 
         public override DataTemplate SelectTemplate(object item, DependencyObject container)
         {
-            var isSelected = false;
             var frameworkElement = container as FrameworkElement;
-            var templatedParent = frameworkElement?.TemplatedParent;
-            var comboBox = templatedParent as ComboBox;
-            if (comboBox != null)
-            {
-                isSelected = true;
-            }
-
-            return isSelected ? SelectedItemTemplate : ItemTemplate;
+            return frameworkElement?.TemplatedParent is ComboBox ? SelectedItemTemplate : ItemTemplate;
         }
     }
 

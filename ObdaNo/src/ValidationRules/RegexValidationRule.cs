@@ -57,7 +57,7 @@ namespace ObdaNo.ValidationRules
 
             // IsMatch succeeds on a match anywhere in the text, so the pattern needs ^ and $ to
             // check the whole value.
-            if (!this.regex.IsMatch((string)value))
+            if (!this.regex.IsMatch(strVal))
             {
                 return new ValidationResult(false, this.ErrorMessage);
             }

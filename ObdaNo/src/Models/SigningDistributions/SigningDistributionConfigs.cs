@@ -50,8 +50,7 @@ namespace ObdaNo.Models.SigningDistributions
         {
             TokenManager.Token = await TokenProvider.Renew();
             var signingService = CurrentFlow.getWelralinService();
-            var accountDistribution = signingService.GetAccountInfo(TokenManager.Token).Result.AccountDistributionMethod;
-            return accountDistribution;
+            return signingService.GetAccountInfo(TokenManager.Token).Result.AccountDistributionMethod;
         }
 
         /// <summary>
@@ -60,11 +59,10 @@ namespace ObdaNo.Models.SigningDistributions
         /// </summary>
         public IList<DeliveryMethod> GetAccountDistributionMethods()
         {  
-            var distributionMethods = SigningTemplate.SigningTemplateActions
+            return SigningTemplate.SigningTemplateActions
                 .Where(sta => sta.MethodType == ActionTypeEnum.SenderDistribution)
                 .Select(sta => (DeliveryMethod)sta.Method)
                 .ToList();
-            return distributionMethods;
         }
 
         public class SigningDistributionConfigsData
